@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace Fork.Tests
 {
@@ -9,6 +10,12 @@ namespace Fork.Tests
     /// </summary>
     static class TestGit
     {
+        /// <summary>
+        /// Points the local application data folder, and so the saved settings, at a temp folder.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void KeepSettingsInTempFolder() => Environment.SetEnvironmentVariable("XDG_DATA_HOME", NewFolder());
+
         public static string NewFolder()
         {
             var path = Path.Combine(Path.GetTempPath(), "fork-tests", Guid.NewGuid().ToString("N"));
