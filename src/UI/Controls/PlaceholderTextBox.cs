@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace Fork.UI.Controls
+{
+	public class PlaceholderTextBox : TextBox
+	{
+	}
+}

@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Fork.UI
+{
+	public class MainWindow : Window
+	{
+		public static MainWindow Instance { get; private set; }
+
+		public TabManager TabManager { get; }
+
+		public MainWindow()
+		{
+			Instance = this;
+			Title = "Fork";
+			Width = 1200;
+			Height = 800;
+
+			var tabControl = new TabControl();
+			TabManager = new TabManager(tabControl);
+			Content = tabControl;
+		}
+	}
+}
