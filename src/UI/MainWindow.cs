@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Fork.UI.UserControls;
 
 namespace Fork.UI
 {
@@ -18,7 +19,9 @@ namespace Fork.UI
 
 			var tabControl = new TabControl();
 			TabManager = new TabManager(tabControl);
-			Content = tabControl;
+			var repositoryManager = new RepositoryManagerUserControl { Width = 260 };
+			DockPanel.SetDock(repositoryManager, Dock.Left);
+			Content = new DockPanel { Children = { repositoryManager, tabControl } };
 		}
 	}
 }

@@ -13,7 +13,15 @@ namespace Fork.UI
 		public TabManager(TabControl tabControl)
 		{
 			_tabControl = tabControl;
+			NotificationCenter.Current.RepositoryNameChanged += (sender, e) =>
+			{
+				var tab = FindTab(e.Value.Path);
+				if (tab != null)
+					tab.Header = e.Value.Name;
+			};
 		}
+
+		private TabItem FindTab(string path) => _tabControl.Items.OfType<TabItem>().FirstItem(x => ((RepositoryUserControl)x.Content).GitModule.Path == path);
 
 		/// <summary>
 		/// Shows the repository at path in its tab, opening one if needed. The tab is headed by
@@ -29,7 +37,7 @@ namespace Fork.UI
 			}
 
 			var gitModule = openResult.Result;
-			var tab = _tabControl.Items.OfType<TabItem>().FirstItem(x => ((RepositoryUserControl)x.Content).GitModule.Path == gitModule.Path);
+			var tab = FindTab(gitModule.Path);
 			if (tab == null)
 			{
 				tab = new TabItem { Header = title ?? gitModule.RepositoryName, Content = new RepositoryUserControl(gitModule) };
