@@ -27,11 +27,16 @@ namespace Fork.Git
         /// True for the branch checked out in the repository's own folder.
         /// </summary>
         public bool IsActive { get; }
+        /// <summary>
+        /// The full ref of the remote branch this branch tracks; empty when it tracks none.
+        /// </summary>
+        public string Upstream { get; }
 
-        public LocalBranch(Sha sha, string fullReference, string name, DateTime date, bool isActive)
+        public LocalBranch(Sha sha, string fullReference, string name, DateTime date, bool isActive, string upstream)
             : base(sha, fullReference, name, date)
         {
             IsActive = isActive;
+            Upstream = upstream;
         }
     }
 }

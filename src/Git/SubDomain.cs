@@ -12,6 +12,7 @@ namespace Fork.Git
         Worktrees = 2,
         State = 4,
         ChangedFiles = 8,
-        UntrackedChangedFiles = 16
+        UntrackedChangedFiles = 16,
+        RemoteBranches = 32
     }
 }

@@ -3,8 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using Fork.Git;
 using Fork.Git.Commands;
+using Fork.Git.Commands.LeanBranching;
 using Fork.Jobs;
 using Fork.UI.Commands;
+using Fork.UI.Dialogs;
 
 namespace Fork.UI.UserControls
 {
@@ -31,6 +33,7 @@ namespace Fork.UI.UserControls
 
 			var addWorktreeCommand = new ShowAddWorktreeWindowCommand();
 			AddButton(addWorktreeCommand.Title, () => addWorktreeCommand.Execute(this));
+			AddButton("AI Code Review...", ShowCodeReview);
 
 			InvalidateAndRefresh(SubDomain.LocalBranches | SubDomain.Worktrees, null, RepositoryViewMode.RevisionViewMode);
 		}
@@ -43,6 +46,35 @@ namespace Fork.UI.UserControls
 		}
 
 		/// <summary>
+		/// Opens a window with the AI's review of what is checked out against the upstream of
+		/// the local main branch.
+		/// </summary>
+		private void ShowCodeReview()
+		{
+			var references = RepositoryData?.References;
+			if (references == null)
+				return;
+
+			var head = new GetNamedHeadGitCommand().Execute(GitModule, references, "HEAD");
+			if (!head.Succeeded)
+			{
+				new ErrorWindow(this, head.Error).ShowDialog();
+				return;
+			}
+
+			if (LeanBranching.Upstream(references, LeanBranching.LocalMain(references, GitModule)) == null)
+			{
+				new MessageBoxWindow("Cannot review the changes", "The main branch tracks no remote branch to compare with.", "OK", null, false).ShowDialog();
+				return;
+			}
+
+			var review = new AiResultUserControl(this, head.Result);
+			var window = new Window { Title = "AI Code Review", Content = review, Owner = Window.GetWindow(this), Width = 400, Height = 200 };
+			review.HeightChanged += (sender, e) => window.SizeToContent = SizeToContent.WidthAndHeight;
+			window.Show();
+		}
+
+		/// <summary>
 		/// Loads again, off the UI thread, what the given sub-domains name and then runs
 		/// completed. The tab has one view, which the revision view mode names.
 		/// </summary>
@@ -51,7 +83,7 @@ namespace Fork.UI.UserControls
 			var gitModule = GitModule;
 			JobQueue.Add("Refresh", monitor =>
 			{
-				var references = subDomains.HasFlag(SubDomain.LocalBranches) ? new GetReferencesGitCommand().Execute(gitModule, SubDomain.LocalBranches) : null;
+				var references = subDomains.HasFlag(SubDomain.LocalBranches) ? new GetReferencesGitCommand().Execute(gitModule, SubDomain.LocalBranches | SubDomain.RemoteBranches) : null;
 				var worktrees = subDomains.HasFlag(SubDomain.Worktrees) ? new GetWorktreesGitCommand().Execute(gitModule) : null;
 
 				Dispatcher.Async(() =>
