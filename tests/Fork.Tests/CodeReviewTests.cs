@@ -17,7 +17,7 @@ namespace Fork.Tests
     public class CodeReviewTests
     {
         [Fact]
-        public void CodeReviewSendsThePatchAndGivesTheAnswerOrTheFailure()
+        public async Task CodeReviewSendsThePatchAndGivesTheAnswerOrTheFailure()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -51,7 +51,7 @@ namespace Fork.Tests
             var failed = service.CodeReview("+one", null);
             Assert.False(failed.Succeeded);
             Assert.Contains("500", failed.Error.FriendlyMessage);
-            server.Wait();
+            await server;
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace Fork.UI.UserControls
 			AddButton(addWorktreeCommand.Title, () => addWorktreeCommand.Execute(this));
 			AddButton("AI Code Review...", ShowCodeReview);
 
-			InvalidateAndRefresh(SubDomain.LocalBranches | SubDomain.Worktrees, null, RepositoryViewMode.RevisionViewMode);
+			InvalidateAndRefresh(SubDomain.LocalBranches | SubDomain.RemoteBranches | SubDomain.Worktrees, null, RepositoryViewMode.RevisionViewMode);
 		}
 
 		private void AddButton(string title, Action action)
@@ -83,7 +83,9 @@ namespace Fork.UI.UserControls
 			var gitModule = GitModule;
 			JobQueue.Add("Refresh", monitor =>
 			{
-				var references = subDomains.HasFlag(SubDomain.LocalBranches) ? new GetReferencesGitCommand().Execute(gitModule, SubDomain.LocalBranches | SubDomain.RemoteBranches) : null;
+				// Local and remote branches load together, since local ones name their upstreams.
+				var branches = SubDomain.LocalBranches | SubDomain.RemoteBranches;
+				var references = (subDomains & branches) != 0 ? new GetReferencesGitCommand().Execute(gitModule, branches) : null;
 				var worktrees = subDomains.HasFlag(SubDomain.Worktrees) ? new GetWorktreesGitCommand().Execute(gitModule) : null;
 
 				Dispatcher.Async(() =>
