@@ -1,7 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Fork.Git.Interaction;
 
 namespace Fork.Tests
 {
@@ -25,17 +25,10 @@ namespace Fork.Tests
 
         public static string Run(string directory, params string[] args)
         {
-            var startInfo = new ProcessStartInfo("git") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (var arg in args)
-                startInfo.ArgumentList.Add(arg);
-
-            using var process = Process.Start(startInfo);
-            var stderr = process.StandardError.ReadToEndAsync();
-            var stdout = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            if (process.ExitCode != 0)
-                throw new InvalidOperationException($"git {string.Join(" ", args)}: {stderr.Result}");
-            return stdout.Trim();
+            var result = new GitRequest(directory).Command(args).Execute();
+            if (!result.Success)
+                throw new InvalidOperationException($"git {string.Join(" ", args)}: {result.Stderr}");
+            return result.Stdout.Trim();
         }
 
         public static void Identify(string repository)
