@@ -24,7 +24,7 @@ namespace Fork.UI.Commands.RepositoryManager
 			// alone.
 			if (items[0] is RepositoryItemViewModel)
 			{
-				if (!RepositoryPromptConfirmation(items.Length))
+				if (!RepositoryPromptConfirmation(items.Filter(x => x is RepositoryItemViewModel).Length))
 					return;
 
 				ForkSettings.Default.RepositoryManager.RemoveRepositories(items.CompactMap( x => (x as RepositoryItemViewModel)?.Repository ));
