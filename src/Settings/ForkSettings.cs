@@ -32,7 +32,7 @@ namespace Fork.Settings
 		public class RepositoryManagerSettings
 		{
 			// Parent id of the repositories and folders at the top level.
-			const int RootId = -1;
+			public const int RootId = -1;
 
 			public Repository[] Repositories { get; set; } = Array.Empty<Repository>();
 			public Category[] Categories { get; set; } = Array.Empty<Category>();

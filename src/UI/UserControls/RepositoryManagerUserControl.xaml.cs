@@ -68,7 +68,7 @@ namespace Fork.UI.UserControls
 
 			_refreshing = true;
 			_section = new RepositorySectionItemViewModel(null, "Repositories", this) { IsExpanded = true };
-			AddChildren(_section, -1, ForkSettings.Default.RepositoryManager);
+			AddChildren(_section, ForkSettings.RepositoryManagerSettings.RootId, ForkSettings.Default.RepositoryManager);
 			_refreshing = false;
 
 			foreach (var item in AllItems())
