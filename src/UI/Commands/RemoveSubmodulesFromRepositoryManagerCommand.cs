@@ -12,7 +12,7 @@ namespace Fork.UI.Commands
 		/// </summary>
 		public void Execute()
 		{
-			ForkSettings.RepositoryManagerSettings repositoryManager = Fork.Settings.ForkSettings.Default.RepositoryManager;
+			ForkSettings.RepositoryManagerSettings repositoryManager = ForkSettings.Default.RepositoryManager;
 
 			// Repositories that fail to open, for example because they were deleted from disk, are
 			// not counted as submodules and stay in the list.
