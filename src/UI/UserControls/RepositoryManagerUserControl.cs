@@ -106,7 +106,7 @@ namespace Fork.UI.UserControls
 		/// <summary>
 		/// Parent id meaning "no folder", shared by categories and repositories at the top level.
 		/// </summary>
-		private static readonly int _rootCategoryId = -1;
+		private static readonly int _rootCategoryId = ForkSettings.RepositoryManagerSettings.RootId;
 	}
 
 	public class RepositoryItemViewModel : RepositoryManagerTreeViewItem
