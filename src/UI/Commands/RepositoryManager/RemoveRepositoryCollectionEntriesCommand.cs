@@ -24,10 +24,11 @@ namespace Fork.UI.Commands.RepositoryManager
 			// alone.
 			if (items[0] is RepositoryItemViewModel)
 			{
-				if (!RepositoryPromptConfirmation(items.Filter(x => x is RepositoryItemViewModel).Length))
+				var repositories = items.CompactMap( x => (x as RepositoryItemViewModel)?.Repository );
+				if (!RepositoryPromptConfirmation(repositories.Length))
 					return;
 
-				ForkSettings.Default.RepositoryManager.RemoveRepositories(items.CompactMap( x => (x as RepositoryItemViewModel)?.Repository ));
+				ForkSettings.Default.RepositoryManager.RemoveRepositories(repositories);
 			}
 			else if (items[0] is DirectoryItemViewModel)
 			{
